@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 using BestHTTP.SocketIO;
 using BestHTTP.SocketIO.Events;
-using BestHTTP.Examples.Helpers;
 using BestHTTP.SocketIO.JsonEncoders;
 
 

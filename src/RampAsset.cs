@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Rendering;
-using UnityEngine.Experimental.Rendering;
 
 /// <summary>
 /// Settings for a gradient ramp texture, creatable from the asset Create menu.

@@ -45,6 +45,7 @@ public class Inventory : MonoBehaviour
                 if (FindEmptySlot())
                 {
                     Slots[EmptySlot].sprite = GameItems[i].Image;
+                    SlotState[EmptySlot] = true;
                 }
                 return;
             }

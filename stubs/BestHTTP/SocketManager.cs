@@ -97,6 +97,7 @@ namespace BestHTTP.SocketIO
             {
                 if (closed) return;
                 closed = true;
+                connected = false;
                 wasOpened = opened;
                 pending.Clear();
             }

@@ -151,7 +151,11 @@ public sealed class Session
     static object Argument(string word, Type type)
     {
         if (type == typeof(GameObject))
-            return Engine.Find(word) ?? Engine.FindAll<Text>().First(t => t.gameObject.activeInHierarchy && t.text == word).gameObject;
+        {
+            // A list row (a clone made at run time) wins over a scene label showing the same text.
+            var shown = Engine.FindAll<Text>().Where(t => t.gameObject.activeInHierarchy && t.text == word);
+            return Engine.Find(word) ?? (shown.FirstOrDefault(t => t.gameObject.name.EndsWith("(Clone)")) ?? shown.First()).gameObject;
+        }
         if (type.IsEnum) return Enum.Parse(type, word, true);
         if (type == typeof(bool)) return bool.Parse(word);
         if (type == typeof(string)) return word;

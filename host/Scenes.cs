@@ -343,7 +343,7 @@ public static class Scenes
         mentorAnim.PointAnimName = new[] { "typing", "typingLow" };
         menu.MentorPoint = mentor.transform;
         Npc("BarTender", GameId.NpcName.BarTender, Ring(-30, 5, Floor1), locations);
-        Npc("RandomHacker", GameId.NpcName.RandomHacker, new Vector3(-3, Floor1, -4.5f), locations);
+        Npc("RandomHacker", GameId.NpcName.RandomHacker, new Vector3(-3, Floor1, -4.5f), locations).GetComponent<NpcAnim>().PointAnimName = new[] { "typing" };
 
         // Rooms: locks, doors and rewards.
         rooms.gameConnect = connect;

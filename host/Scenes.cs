@@ -332,8 +332,8 @@ public static class Scenes
 
         // NPCs.
         var locations = Add<Locations>(Obj("Locations"));
-        var seats = new[] { (new Vector3(-2, Floor1, -5.5f), NpcAnim.AnimName.sit), (new Vector3(-4, Floor1, -5), NpcAnim.AnimName.StandGlass),
-            (new Vector3(-3.5f, Floor1, -3.5f), NpcAnim.AnimName.typing) };
+        var seats = new[] { (new Vector3(-3.5f, Floor1, -3.5f), NpcAnim.AnimName.typing), (new Vector3(-4, Floor1, -5), NpcAnim.AnimName.StandGlass),
+            (new Vector3(-2, Floor1, -5.5f), NpcAnim.AnimName.sit) };
         for (int i = 0; i < seats.Length; i++)
             locations.Points.Add(new Local_Point { Index = i, PointName = "Spot" + i, point = Point("Spot" + i, seats[i].Item1, 180), Anim = seats[i].Item2 });
         var mentor = Npc("Mentor", GameId.NpcName.Mentor, new Vector3(0, Floor1, 6), locations);

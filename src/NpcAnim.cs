@@ -416,7 +416,7 @@ public class NpcAnim : MonoBehaviour
 
         if (MyLocal_Point.Anim != AnimName.None) { SetAnimation(MyLocal_Point.Anim.ToString(), false); }
 
-        int p = Random.Range(0, MyPoints.Length - 1);
+        int p = Random.Range(0, MyPoints.Length);
 
         if (MyPoints[p].Ocupied == null)
         {
@@ -436,7 +436,7 @@ public class NpcAnim : MonoBehaviour
 
         if (MyLocal_Point.Anim != AnimName.None) { SetAnimation(MyLocal_Point.Anim.ToString(), false); }
 
-        int p = Random.Range(0, locations.Points.Count - 1);
+        int p = Random.Range(0, locations.Points.Count);
 
         if (locations.Points[p].Ocupied == null)
         {
@@ -458,7 +458,7 @@ public class NpcAnim : MonoBehaviour
         {
             // A fresh random index is drawn on every iteration. The last non-null match wins, and
             // when nothing matches the result is null.
-            if (i == Random.Range(0, Points.Length - 1))
+            if (i == Random.Range(0, Points.Length))
             {
                 if (Points[i] != null)
                 {

@@ -37,8 +37,5 @@ namespace BestHTTP.SocketIO.JsonEncoders
                 default: return null;
             }
         }
-
-        /// <summary>Encodes a value (numbers, strings, bools, lists, dictionaries) as JSON.</summary>
-        public static string Encode(object value) => JsonSerializer.Serialize(value);
     }
 }

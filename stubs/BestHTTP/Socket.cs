@@ -17,8 +17,6 @@ namespace BestHTTP.SocketIO
         private readonly Dictionary<SocketIOEventTypes, List<SocketIOCallback>> builtIn = new Dictionary<SocketIOEventTypes, List<SocketIOCallback>>();
 
         public SocketManager Manager { get; }
-        public string Namespace => "/";
-        public bool IsOpen => Manager.IsOpen;
 
         internal Socket(SocketManager manager)
         {
@@ -95,8 +93,8 @@ namespace BestHTTP.SocketIO
                 {
                     Console.Error.WriteLine("[SocketIO] exception in handler of '" + packet.EventName + "': " + ex);
                     if (!reportToErrorHandlers) continue;
-                    var error = new Error(SocketIOErrors.User, ex.Message);
-                    Run(Handlers(SocketIOEventTypes.Error), new Packet(SocketIOEventTypes.Error, "error", null), new object[] { error }, false);
+                    var error = new Error(SocketIOErrors.User);
+                    Run(Handlers(SocketIOEventTypes.Error), new Packet("error", null), new object[] { error }, false);
                 }
             }
         }

@@ -27,7 +27,6 @@ namespace BestHTTP.SocketIO
         private SynchronizationContext context;
         private bool opened, connected, closed;
 
-        public Uri Uri { get; }
         public SocketOptions Options { get; }
         public Socket Socket { get; }
 
@@ -35,7 +34,7 @@ namespace BestHTTP.SocketIO
 
         public SocketManager(Uri uri, SocketOptions options = null)
         {
-            Uri = uri ?? throw new ArgumentNullException(nameof(uri));
+            if (uri == null) throw new ArgumentNullException(nameof(uri));
             Options = options ?? new SocketOptions();
             Socket = new Socket(this);
 
@@ -57,9 +56,9 @@ namespace BestHTTP.SocketIO
             {
                 lock (gate) connected = false;
                 Socket.DispatchBuiltIn(SocketIOEventTypes.Disconnect,
-                    new Packet(SocketIOEventTypes.Disconnect, "disconnect", null), reason);
+                    new Packet("disconnect", null), reason);
             };
-            client.OnError += (s, message) => RaiseError(message);
+            client.OnError += (s, message) => RaiseError();
 
             if (Options.AutoConnect) Open();
         }
@@ -79,11 +78,11 @@ namespace BestHTTP.SocketIO
                 {
                     await client.ConnectAsync(cancel.Token).ConfigureAwait(false);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                     bool wasClosed;
                     lock (gate) wasClosed = closed;
-                    if (!wasClosed) RaiseError("Connection to " + Uri + " failed: " + ex.Message);
+                    if (!wasClosed) RaiseError();
                 }
             });
             return this;
@@ -141,7 +140,7 @@ namespace BestHTTP.SocketIO
                     Console.Error.WriteLine("[SocketIO] bad JSON in '" + eventName + "': " + ex.Message);
                     args = Array.Empty<object>();
                 }
-                Socket.DispatchEvent(eventName, new Packet(SocketIOEventTypes.Event, eventName, raw), args);
+                Socket.DispatchEvent(eventName, new Packet(eventName, raw), args);
                 return Task.CompletedTask;
             });
         }
@@ -190,13 +189,13 @@ namespace BestHTTP.SocketIO
                 foreach (var p in pending) Enqueue(p.Key, p.Value);
                 pending.Clear();
             }
-            Socket.DispatchBuiltIn(SocketIOEventTypes.Connect, new Packet(SocketIOEventTypes.Connect, "connect", null));
+            Socket.DispatchBuiltIn(SocketIOEventTypes.Connect, new Packet("connect", null));
         }
 
-        private void RaiseError(string message)
+        private void RaiseError()
         {
-            Socket.DispatchBuiltIn(SocketIOEventTypes.Error, new Packet(SocketIOEventTypes.Error, "error", null),
-                new Error(SocketIOErrors.Internal, message));
+            Socket.DispatchBuiltIn(SocketIOEventTypes.Error, new Packet("error", null),
+                new Error(SocketIOErrors.Internal));
         }
     }
 }

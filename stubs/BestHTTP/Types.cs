@@ -8,8 +8,6 @@ namespace BestHTTP.SocketIO
     {
         Connect,
         Disconnect,
-        Event,
-        Ack,
         Error
     }
 
@@ -17,36 +15,29 @@ namespace BestHTTP.SocketIO
     public enum SocketIOErrors
     {
         Internal,
-        User,
-        Custom
+        User
     }
 
     /// <summary>Passed as args[0] to the Error handlers.</summary>
     public sealed class Error
     {
         public SocketIOErrors Code { get; }
-        public string Message { get; }
 
-        public Error(SocketIOErrors code, string message)
+        public Error(SocketIOErrors code)
         {
             Code = code;
-            Message = message ?? "";
         }
-
-        public override string ToString() => "Error " + Code + ": " + Message;
     }
 
     /// <summary>The packet a callback came with: its event name and its JSON (an array: name, then the values).</summary>
     public sealed class Packet
     {
-        public SocketIOEventTypes SocketIOEvent { get; }
         public string EventName { get; }
         /// <summary>The JSON array text, e.g. ["closeKali",{"success":true}].</summary>
         public string Payload { get; }
 
-        public Packet(SocketIOEventTypes type, string eventName, string payload)
+        public Packet(string eventName, string payload)
         {
-            SocketIOEvent = type;
             EventName = eventName ?? "";
             Payload = string.IsNullOrEmpty(payload)
                 ? "[" + System.Text.Json.JsonSerializer.Serialize(EventName) + "]"
@@ -63,7 +54,7 @@ namespace BestHTTP.SocketIO
         public bool AutoConnect { get; set; } = true;
         public Transports.TransportTypes ConnectWith { get; set; } = Transports.TransportTypes.WebSocket;
         /// <summary>Time allowed for one connection attempt.</summary>
-        public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(20);
+        public TimeSpan Timeout { get; } = TimeSpan.FromSeconds(20);
     }
 }
 

@@ -17,7 +17,6 @@ namespace UnityEngine.AI
         /// <summary>Where the agent walks to; setting it starts the walk.</summary>
         public Vector3 destination
         {
-            get => hasPath ? target : transform.position;
             set { target = value; hasPath = true; }
         }
 

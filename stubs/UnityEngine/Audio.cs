@@ -44,8 +44,6 @@ namespace UnityEngine
             playing = true;
             startedAt = Time.time;
         }
-
-        public void Stop() => playing = false;
     }
 
     public static class AudioListener

@@ -13,41 +13,34 @@ namespace UnityEngine
         public static float fixedDeltaTime => 0.02f;
     }
 
-    public enum KeyCode { None, Space, Tab, Escape, A, D, E, X, LeftArrow, RightArrow, F1 }
+    public enum KeyCode { Space, Tab, Escape, A, D, E, X, LeftArrow, RightArrow, F1 }
 
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static readonly HashSet<string> held = new HashSet<string>();
-        static Vector3? mouse;
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKey(string name) => held.Contains(name);
-        public static Vector3 mousePosition
-        {
-            get => mouse ?? new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
-            set => mouse = value;
-        }
+        public static Vector3 mousePosition => new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 
         /// <summary>The key goes down for the next frame (host's part).</summary>
         public static void PressKey(KeyCode key) => down.Add(key);
         public static void SetKey(string name, bool isHeld) { if (isHeld) held.Add(name); else held.Remove(name); }
 
         internal static void EndFrame() => down.Clear();
-        internal static void Clear() { down.Clear(); held.Clear(); mouse = null; }
+        internal static void Clear() { down.Clear(); held.Clear(); }
     }
 
     public static class Screen
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static bool fullScreen { get; private set; } = true;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
     }
 
@@ -57,7 +50,7 @@ namespace UnityEngine
         public static void Quit() => Engine.Quit();
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Confined }
 
     public static class Cursor
     {
@@ -69,7 +62,6 @@ namespace UnityEngine
     {
         static readonly System.Random rng = new System.Random();
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
     }
 
     public static class Debug
@@ -84,7 +76,7 @@ namespace UnityEngine
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Class, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    public class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class TextAreaAttribute : Attribute { }

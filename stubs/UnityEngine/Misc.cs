@@ -36,11 +36,6 @@ namespace UnityEngine
                 instances.AddOrUpdate(this, own);
                 return own;
             }
-            set
-            {
-                shared = value;
-                instances.AddOrUpdate(this, value);
-            }
         }
     }
 

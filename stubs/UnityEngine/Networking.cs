@@ -76,12 +76,7 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerBuffer : DownloadHandler { }
 
-    public sealed class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
-
-        public UnityWebRequest webRequest { get; }
-    }
+    public sealed class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public sealed class UnityWebRequest
     {
@@ -140,7 +135,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; its request cannot be sent again");
-            operation = new UnityWebRequestAsyncOperation(this);
+            operation = new UnityWebRequestAsyncOperation();
             HttpRequestMessage message;
             try { message = BuildMessage(); }
             catch (Exception e)

@@ -23,7 +23,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !this;
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
         public static void Destroy(Object obj)
         {
@@ -44,8 +43,6 @@ namespace UnityEngine
             clone.name = source.name + "(Clone)";
             return original is GameObject ? clone as T : map[original] as T;
         }
-
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
     }
 
     public sealed class GameObject : Object
@@ -53,8 +50,6 @@ namespace UnityEngine
         public int layer;
         internal readonly List<Component> components = new List<Component>();
         bool active = true;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -134,7 +129,6 @@ namespace UnityEngine
         public GameObject gameObject { get => owner; internal set => owner = value; }
         public Transform transform => owner.transform;
         public T GetComponent<T>() => owner.GetComponent<T>();
-        public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
 
         internal virtual void DestroyComponent()
         {
@@ -161,8 +155,6 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     /// <summary>Unity's scene serializer as seen by scripts: public fields get their scene defaults.</summary>

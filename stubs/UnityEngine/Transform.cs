@@ -94,7 +94,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
         }
 
         /// <summary>The world scale: the product of the local scales up the hierarchy (no skew).</summary>
@@ -102,8 +101,6 @@ namespace UnityEngine
             parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         // Movement -------------------------------------------------------------------------------
 

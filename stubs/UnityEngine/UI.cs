@@ -29,8 +29,8 @@ namespace UnityEngine.UI
         /// <summary>Unity tweens the alpha over the duration; the stand-in sets it at once.</summary>
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
 
-        /// <summary>The element's rectangle around its centre pivot, in its own pixels.</summary>
-        public Rect GetPixelAdjustedRect() => new Rect(-size.x / 2f, -size.y / 2f, size.x, size.y);
+        /// <summary>The element's rectangle in its own pixels; src reads only its height.</summary>
+        public Rect GetPixelAdjustedRect() => new Rect(size.y);
     }
 
     public class Text : Graphic
@@ -57,8 +57,8 @@ namespace UnityEngine.UI
 
         /// <summary>Kept within minValue..maxValue, as Unity's slider does.</summary>
         public float value { get => current; set => current = Math.Clamp(value, min, Math.Max(min, max)); }
-        public float minValue { get => min; set { min = value; this.value = current; } }
-        public float maxValue { get => max; set { max = value; this.value = current; } }
+        public float minValue { set { min = value; this.value = current; } }
+        public float maxValue { set { max = value; this.value = current; } }
     }
 
     public class Scrollbar : Behaviour

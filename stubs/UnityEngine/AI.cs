@@ -11,9 +11,6 @@ namespace UnityEngine.AI
         /// <summary>Walking speed in units a second (Unity's default 3.5).</summary>
         public float speed = 3.5f;
 
-        /// <summary>How far from the destination the agent stops.</summary>
-        public float stoppingDistance;
-
         /// <summary>Where the agent walks to; setting it starts the walk.</summary>
         public Vector3 destination
         {
@@ -31,14 +28,13 @@ namespace UnityEngine.AI
 
             Vector3 toTarget = target - transform.position;
             float distance = toTarget.magnitude;
-            float left = distance - stoppingDistance;
-            if (left <= 0f)
+            if (distance <= 0f)
             {
                 hasPath = false;
                 return;
             }
 
-            float stepLength = System.Math.Min(speed * dt, left);
+            float stepLength = System.Math.Min(speed * dt, distance);
             Vector3 step = toTarget * (stepLength / distance);
             transform.position = transform.position + step;
             lastVelocity = step * (1f / dt);

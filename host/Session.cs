@@ -139,8 +139,9 @@ public sealed class Session
         var component = Engine.FindAll<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == typeName
             && (objectName == null || c.gameObject.name == objectName))
             ?? throw new ArgumentException("no component " + target);
-        var method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-            .First(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+        var methods = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == methodName).ToArray();
+        var method = methods.FirstOrDefault(m => m.GetParameters().Length == args.Length) ?? methods.First(m => m.GetParameters().Length == 1 && args.Length > 1);
+        if (method.GetParameters().Length != args.Length) args = new[] { string.Join(' ', args) }; // the rest of the line is its one argument
         var parameters = method.GetParameters();
         var values = new object[args.Length];
         for (int i = 0; i < args.Length; i++) values[i] = Argument(args[i], parameters[i].ParameterType);

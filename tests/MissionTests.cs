@@ -247,23 +247,27 @@ public class MissionTests
     [Fact]
     public void StartListRowStartsItsMission()
     {
-        using var server = Serve();
+        using var server = Serve("challenges", """
+            [{ "id": 1, "category": "Web", "name": "Intro", "value": 100, "description": "A" },
+             { "id": 2, "category": "Web", "name": "Cookies", "value": 150, "description": "B" },
+             { "id": 7, "category": "Web", "name": "Zip Bomb", "value": 200, "description": "C" }]
+            """);
         var s = Ready();
         GameObject[] Rows() => Engine.Objects.Where(o => o && o.name == "StartRow(Clone)").ToArray();
         Run(s, "key Escape", "key F1", "wait 0.2");
         Assert.False(Shown("StartList")); // not while the menu is up
         Run(s, "key Escape", "key F1", "wait 0.3");
         Assert.True(Shown("StartList"));
-        Assert.Equal(new[] { "Intro", "Cookies", "Login" }, Rows().Select(r => r.GetComponent<Text>().text));
+        Assert.Equal(new[] { "Intro", "Cookies", "Zip Bomb" }, Rows().Select(r => r.GetComponent<Text>().text));
         Assert.Equal(-300f, Rows()[2].transform.localPosition.y);
         Assert.False(Session.Get<Button>("OpenKaliButton").interactable);
 
         Run(s, "set StartListScroll 0.5", "call StartMissions.OnScrol");
         Assert.Equal(505f, Session.Find("StartListContent").transform.localPosition.y);
 
-        s.Do("call StartMissions.OnStartNewMission Login");
+        s.Do("call StartMissions.OnStartNewMission Zip Bomb"); // a row whose text has a space
         Until(s, () => Connect.SuccessStart);
-        Assert.Contains("Challenge: Login", Kali());
+        Assert.Contains("Challenge: Zip Bomb", Kali());
         s.Do("wait 0.1");
         Assert.True(Session.Get<Button>("OpenKaliButton").interactable);
 

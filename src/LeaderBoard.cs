@@ -118,7 +118,7 @@ public class LeaderBoard : MonoBehaviour
         int MyNom = boardMain.MyPosition - 1;
 
         //slot1
-        if (boardMain.Found && boardMain.count > 3 && (MyNom - 2) >= 0)
+        if (boardMain.Found && (MyNom - 2) >= 0)
         {
             leaderBottomSlots[0].MyName.text = boardMain.gameConnect.LeaderBoardData[MyNom - 2].name;
             leaderBottomSlots[0].MyPos.text = boardMain.gameConnect.LeaderBoardData[MyNom - 2].pos.ToString();
@@ -131,7 +131,7 @@ public class LeaderBoard : MonoBehaviour
         }
 
         //slot2
-        if (boardMain.Found && boardMain.count > 2 && (MyNom - 1) >= 0)
+        if (boardMain.Found && (MyNom - 1) >= 0)
         {
             leaderBottomSlots[1].MyName.text = boardMain.gameConnect.LeaderBoardData[MyNom - 1].name;
             leaderBottomSlots[1].MyPos.text = boardMain.gameConnect.LeaderBoardData[MyNom - 1].pos.ToString();

@@ -167,19 +167,23 @@ public class ServerDataTests
         Harness.NoScriptErrors();
     }
 
-    [Fact]
-    public void LeaderboardWithThePlayerFirstOfThree()
+    [Theory]
+    [InlineData(1, "Alice,Dave,Eve,", ",,Alice,Dave,Eve")]
+    [InlineData(3, "Bob,Carol,Alice,", "Bob,Carol,Alice,,")]
+    public void LeaderboardWithThePlayerAmongThree(int position, string top, string rows)
     {
-        using var server = new Server(json => Edit(json, "others",
-            "[{\"name\": \"Dave\", \"score\": 100, \"rank\": \"Rookie\"}, {\"name\": \"Eve\", \"score\": 50, \"rank\": \"Newbie\"}]"));
+        string Other(string name, int score) => "{\"name\": \"" + name + "\", \"score\": " + score + ", \"rank\": \"Rookie\"}";
+        string others = position == 1 ? Other("Dave", 100) + ", " + Other("Eve", 50) : Other("Bob", 300) + ", " + Other("Carol", 200);
+        using var server = new Server(json => Edit(json, "others", "[" + others + "]"));
         var session = Harness.StartGame();
         Assert.True(session.WaitUntil(() => Session.TextOf("StatPosition") != ""));
 
-        Assert.Equal("1", Session.TextOf("StatPosition"));
-        Assert.Same(Session.Get<LeaderBoardMain>().PasWideLight, Session.Get<Image>("MenuBoardLight1").sprite);
-        Assert.Equal(Session.Get<LeaderBoardMain>().MyColor, Session.Get<Text>("MenuBoardTop1Name").color);
-        Assert.Equal(new[] { "Alice", "Dave", "Eve", "" }, new[] { 1, 2, 3, 4 }.Select(i => Session.TextOf("MenuBoardTop" + i + "Name")));
-        Assert.Equal(new[] { "", "", "Alice", "Dave", "Eve" }, new[] { 1, 2, 3, 4, 5 }.Select(i => Session.TextOf("MenuBoardRow" + i + "Name")));
+        Assert.Equal(position.ToString(), Session.TextOf("StatPosition"));
+        Assert.Same(Session.Get<LeaderBoardMain>().PasWideLight, Session.Get<Image>("MenuBoardLight" + position).sprite);
+        Assert.Equal(Session.Get<LeaderBoardMain>().MyColor, Session.Get<Text>("MenuBoardTop" + position + "Name").color);
+        Assert.Equal(top.Split(','), new[] { 1, 2, 3, 4 }.Select(i => Session.TextOf("MenuBoardTop" + i + "Name")));
+        foreach (var board in new[] { "HallBoard", "MenuBoard" })
+            Assert.Equal(rows.Split(','), new[] { 1, 2, 3, 4, 5 }.Select(i => Session.TextOf(board + "Row" + i + "Name")));
         Harness.NoScriptErrors();
     }
 }

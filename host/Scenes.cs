@@ -122,8 +122,8 @@ public static class Scenes
         // Building: three floors, the elevator shaft at the back of the lobby kept open above it.
         var building = Obj("Building");
         Box("LobbyFloor", new Vector3(0, Floor1 - 0.5f, 0), new Vector3(60, 1, 60), building);
-        Box("LibraryFloor", new Vector3(-17, Floor2 - 0.5f, 0), new Vector3(26, 1, 60), building);
-        Box("MissionFloor", new Vector3(-17, Floor3 - 0.5f, 0), new Vector3(26, 1, 60), building);
+        Box("LibraryFloor", new Vector3(-15.75f, Floor2 - 0.5f, 0), new Vector3(28.5f, 1, 60), building);
+        Box("MissionFloor", new Vector3(-15.75f, Floor3 - 0.5f, 0), new Vector3(28.5f, 1, 60), building);
         Box("LobbyWall", new Vector3(0, Floor1 + 2, -9), new Vector3(20, 4, 1), building);
         var hallA = Obj("HallA", building);
         var hallB = Obj("HallB", building);
@@ -455,7 +455,7 @@ public static class Scenes
         for (int i = 0; i < 3; i++)
         {
             float level = new[] { Floor1, Floor2, Floor3 }[i];
-            var call = Box("ElevatorCall0" + (i + 1), Ring(125, 5, level + 2.2f), new Vector3(0.3f, 0.3f, 0.1f));
+            var call = Box("ElevatorCall0" + (i + 1), Ring(i == 0 ? 125 : -125, 5, level + 2.2f), new Vector3(0.3f, 0.3f, 0.1f));
             var id = Id(call, GameId.IdType.ElevatorPannel);
             id.IsCall = true;
             id.FloorNomber = elevator.Floors[i];

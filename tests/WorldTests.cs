@@ -111,6 +111,24 @@ public class WorldTests
         Assert.True(s.WaitUntil(() => floor.position.y < Scenes.Floor1 + 0.1f));
         Assert.Null(player.parent);
         Assert.True(player.position.y < Scenes.Floor1 + 0.2f);
+
+        // Up to the Library, out onto its floor, and the lift called back from there.
+        s.Do("look ElevatorPanel02");
+        s.Do("key E");
+        Assert.True(s.WaitUntil(() => floor.position.y > Scenes.Floor2 - 0.1f && player.parent == null));
+        s.Do("look ElevatorCall02");
+        s.Do("hold w 0.5");
+        s.Do("wait 2");
+        Assert.True(player.position.x < -1.5f);
+        Assert.True(player.position.y > Scenes.Floor2 - 0.2f, $"fell to {player.position.y}");
+        s.Do("call Elevator.ElevatorMover floor01");
+        Assert.True(s.WaitUntil(() => floor.position.y < Scenes.Floor1 + 0.1f));
+        s.Do("look ElevatorCall02");
+        s.Do("wait 0.1");
+        Assert.Equal("Call Elevator [E]", Prompt);
+        s.Do("key E");
+        Assert.True(s.WaitUntil(() => floor.position.y > Scenes.Floor2 - 0.1f));
+        Assert.Null(player.parent);
         Harness.NoScriptErrors();
     }
 

@@ -92,7 +92,8 @@ public sealed class Session
                 Look(Find(words[1]));
                 return "";
             case "call":
-                return Call(words[1], words.Skip(2).ToArray());
+                string rest = line.Trim().Substring(line.Trim().IndexOf(words[1], words[0].Length) + words[1].Length).Trim();
+                return Call(words[1], words.Skip(2).ToArray(), rest);
             case "set":
                 Set(Find(words[1]), string.Join(' ', words.Skip(2)));
                 return "";
@@ -130,7 +131,7 @@ public sealed class Session
     }
 
     /// <summary>What a UI event does: calls a public method of the scene's component of that type.</summary>
-    static string Call(string target, string[] args)
+    static string Call(string target, string[] args, string rest)
     {
         string objectName = target.Contains(':') ? target.Split(':')[0] : null;
         string typeAndMethod = target.Substring(target.IndexOf(':') + 1);
@@ -140,8 +141,9 @@ public sealed class Session
             && (objectName == null || c.gameObject.name == objectName))
             ?? throw new ArgumentException("no component " + target);
         var methods = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == methodName).ToArray();
-        var method = methods.FirstOrDefault(m => m.GetParameters().Length == args.Length) ?? methods.First(m => m.GetParameters().Length == 1 && args.Length > 1);
-        if (method.GetParameters().Length != args.Length) args = new[] { string.Join(' ', args) }; // the rest of the line is its one argument
+        // With no method taking that many words, the rest of the line is one argument.
+        if (args.Length > 1 && !methods.Any(m => m.GetParameters().Length == args.Length)) args = new[] { rest };
+        var method = methods.First(m => m.GetParameters().Length == args.Length);
         var parameters = method.GetParameters();
         var values = new object[args.Length];
         for (int i = 0; i < args.Length; i++) values[i] = Argument(args[i], parameters[i].ParameterType);

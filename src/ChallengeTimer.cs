@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Shows the time elapsed since ResetTimer as minutes:seconds.
+/// Shows the time counted since ResetTimer, less the time it stood stopped, as minutes:seconds.
 /// </summary>
 public class ChallengeTimer : MonoBehaviour
 {
@@ -23,7 +23,8 @@ public class ChallengeTimer : MonoBehaviour
     {
         if(LastCount > 0)
         {
-            TimerCount = LastCount;
+            Timer = Time.time - LastCount;
+            LastCount = 0;
         }
         Start = true;
     }

@@ -46,7 +46,8 @@ public class ElevatorDoor : MonoBehaviour
 
     public void OnOpenDoor()
     { 
-		// Each time the door opens it starts its own 3 s auto-close timer.
+		// Each time the door opens it starts a fresh 3 s auto-close timer; any earlier one ends.
+		StopAllCoroutines();
 		open = !open;
 		if (open)
         {

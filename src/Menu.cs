@@ -677,7 +677,7 @@ public class Menu : MonoBehaviour
 
             // The apply button is disabled while applying, then hidden and re-enabled after the
             // wait.
-            QualityButton.GetComponentInChildren<Button>().interactable = false;
+            QualityButton.GetComponentInChildren<Button>(true).interactable = false;
             PlayerPrefs.SetInt("QualityNomber", QualityNomber);
         }
 
@@ -686,7 +686,7 @@ public class Menu : MonoBehaviour
 
         quality = QualitySettings.names[QualitySettings.GetQualityLevel()];
         QualityButton.SetActive(false);
-        QualityButton.GetComponentInChildren<Button>().interactable = true;
+        QualityButton.GetComponentInChildren<Button>(true).interactable = true;
     }
 
     /// <summary>

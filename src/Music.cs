@@ -47,6 +47,7 @@ public class Music : MonoBehaviour
             {
                 if (IsPlayingNow != musicNames)
                 {
+                    StopAllCoroutines();
                     StartCoroutine(FadeOutSwithMusic(musicNames));
                     // Set at once, before the fade ends, so a repeat trigger for the same track
                     // during the fade is ignored.
@@ -101,7 +102,7 @@ public class Music : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(0.05f);
-            if (AudioListener.volume < 1f)
+            if (AudioListener.volume < 1f && OnMusic)
             {
                 AudioListener.volume += 0.05f;
             }
@@ -110,7 +111,7 @@ public class Music : MonoBehaviour
                 break;
             }
         }
-        AudioListener.volume = 1;
+        AudioListener.volume = OnMusic ? 1 : 0;
     }
 
     /// <summary>

@@ -339,7 +339,7 @@ public class NpcAnim : MonoBehaviour
         MyAjent.enabled = true;
 
         // If another object holds the slot, the target is dropped and a new one is chosen.
-        if (locations.Points[MyLocal_Point.Index].Ocupied != gameObject)
+        if ((UseMyPoints ? MyPoints[MyLocal_Point.Index] : locations.Points[MyLocal_Point.Index]).Ocupied != gameObject)
         {
             FindPoint = false;
         }
@@ -431,8 +431,9 @@ public class NpcAnim : MonoBehaviour
     void FindPointFromList()
     {
         MyAjent.enabled = true;
-        // This is the same release-then-draw rule, applied to the shared list in locations.
-        locations.Points[MyLocal_Point.Index].Ocupied = null;
+        // This is the same release-then-draw rule, applied to the shared list in locations. Only
+        // this NPC's own claim is released, not one another NPC has made since.
+        if (locations.Points[MyLocal_Point.Index].Ocupied == gameObject) locations.Points[MyLocal_Point.Index].Ocupied = null;
 
         if (MyLocal_Point.Anim != AnimName.None) { SetAnimation(MyLocal_Point.Anim.ToString(), false); }
 

@@ -87,7 +87,7 @@ public class NpcTalk : MonoBehaviour
     {
         // FindNextMission returns the first incomplete index, or challengesData.Count when every
         // mission is complete.
-        MissionNom = FindNextMission();
+        if (!InMission) MissionNom = FindNextMission();
         consol1.text = "mission nomber: " + MissionNom.ToString();
     }
     #region INTERCOM
@@ -174,9 +174,9 @@ public class NpcTalk : MonoBehaviour
     }
     IEnumerator UpdateData(bool Agree)
     {
-        // This is recomputed on every step, so a MissionNom set from the intercom is replaced by
-        // the first incomplete mission.
-        MissionNom = FindNextMission();                 // find next mission if exist  
+        // Recomputed on every step, but kept while a mission runs, so a MissionNom set from the
+        // intercom or the start list stays the one that is marked complete.
+        if (!InMission) MissionNom = FindNextMission();  // find next mission if exist  
         ConsolTextTesting();
         // Yields so the rest runs on a later frame than the button press.
         yield return new WaitForSeconds(0.0f);

@@ -35,7 +35,7 @@ public class RoomsMission : MonoBehaviour
                     // Reads the number written by ShowDoorNomber, so Start must have run first.
                     RoomsMissionList[i] = RoomsLocks[i].RoomNomber.text;
                 }
-                else
+                else if (RoomsLocks[i])
                 {
                     RoomsLocks[i].ShowMission("");
                 }
@@ -89,7 +89,7 @@ public class RoomsMission : MonoBehaviour
 
             // Numbering starts at 101: lock 0 shows "101" and lock 4 shows "105".
             string s = "" + (101 + i);
-            RoomsLocks[i].RoomNomber.text = s;
+            if (RoomsLocks[i]) RoomsLocks[i].RoomNomber.text = s;
         }
         
     }

@@ -422,7 +422,7 @@ public class WebConection : MonoBehaviour
             myDataAction.challenge_id = id;
 
 
-            myPost = JsonUtility.ToJson(myDataAction.challenge_id);
+            myPost = JsonUtility.ToJson(myDataAction);
 
             byte[] data = System.Text.Encoding.UTF8.GetBytes(myPost);
 
@@ -463,9 +463,9 @@ public class WebConection : MonoBehaviour
                 }
 
                 Debug.Log("upload start ready!");
-                // Any parsed reply ends polling, whether success is true or false. Only request
-                // errors lead to another poll.
-                yield break;
+                // Only a ready reply ends polling. A not-ready reply or a request error leads to
+                // another poll 5 s later.
+                if (IsReady) yield break;
             }
 
 

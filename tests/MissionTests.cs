@@ -203,8 +203,8 @@ public class MissionTests
         Until(s, () => Time.timeScale == 1f);
 
         var http = new HttpClient();
-        void Answer(string flag) => http.PostAsync("http://127.0.0.1:8080/api/attempts",
-            new StringContent("{\"submission\":\"" + flag + "\",\"challenge_id\":1}")).Wait();
+        void Answer(string flag, int id = 1) => http.PostAsync("http://127.0.0.1:8080/api/attempts",
+            new StringContent("{\"submission\":\"" + flag + "\",\"challenge_id\":" + id + "}")).Wait();
         Answer("flag{wrong}");
         s.Do("wait 0.5");
         Assert.False(Talk.Succeed);
@@ -216,6 +216,15 @@ public class MissionTests
         Assert.False(Session.Get<ElevatorDoor>("Door101").IsLocked);
         Until(s, () => Text("Score") == "250" && Shown("Reward101"));
         Assert.Equal("Return to the Mentor", Text("MissionText"));
+
+        // A mission started from the list ahead of an earlier one stays the one solved, talk or not.
+        StartFromList(s, "Login");
+        Use(s, "Mentor");
+        Assert.Equal("Finish your mission first.", Text("NpcText"));
+        Tap(s, "NpcTalk.OnAgree");
+        Answer("flag{three}", 3);
+        Until(s, () => Talk.Succeed);
+        Assert.False(Session.Get<RoomsMission>().MissionsComplete[1]);
         Harness.NoScriptErrors();
     }
 

@@ -219,4 +219,28 @@ public class MotionTests
         Near(after, bar.forward, 0.001f);
         Harness.NoScriptErrors();
     }
+
+    [Fact]
+    public void ARandomHackerWithHisOwnPointsWalksToTheOneHeClaimsThere()
+    {
+        var s = Harness.Start();
+        Assert.True(s.WaitUntil(() => Engine.Find("RandomHacker") != null, 20));
+        var hacker = Session.Get<NpcAnim>("RandomHacker");
+        // Three points of his own, 8 units around him; another NPC holds every shared spot.
+        var around = new[] { new Vector3(0, 0, 8), new Vector3(-6.93f, 0, -4), new Vector3(6.93f, 0, -4) };
+        hacker.MyPoints = new Local_Point[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var point = new GameObject("OwnSpot" + i).transform;
+            point.position = hacker.transform.position + around[i];
+            hacker.MyPoints[i] = new Local_Point { Index = i, PointName = point.name, point = point };
+        }
+        hacker.UseMyPoints = true;
+        foreach (var spot in Session.Get<Locations>().Points) spot.Ocupied = Session.Find("BarTender");
+        s.Wait(4);
+        Assert.Contains(hacker.MyLocal_Point, hacker.MyPoints);
+        Assert.Same(hacker.gameObject, hacker.MyLocal_Point.Ocupied);
+        Near(hacker.MyLocal_Point.point.position, hacker.transform.position, 1);
+        Harness.NoScriptErrors();
+    }
 }

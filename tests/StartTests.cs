@@ -102,6 +102,7 @@ public class StartTests
         Do(session, "call Menu.SetQuality", "wait 0.1");
         Assert.Equal(2, QualitySettings.GetQualityLevel());
         Assert.False(Occlusion || Active("QualityButton"));
+        Assert.True(Session.Get<Button>("QualityApply").interactable);
         session.Do("quit");
 
         session = Harness.StartGame(keepSettings: true);
@@ -164,6 +165,8 @@ public class StartTests
         Assert.Equal("1:2", Session.TextOf("TimerText"));
         Do(session, "call ChallengeTimer.StopCountTime", "wait 3");
         Assert.Equal("1:2", Session.TextOf("TimerText"));
+        Do(session, "call ChallengeTimer.StartCountingTime", "wait 2");
+        Assert.Equal("1:4", Session.TextOf("TimerText")); // goes on from where it stopped
         Do(session, "call ChallengeTimer.ResetTimer", "call ChallengeTimer.StartCountingTime", "wait 5.5");
         Assert.Equal("0:5", Session.TextOf("TimerText"));
         Harness.NoScriptErrors();

@@ -64,7 +64,7 @@ public class WebTests
     }
 
     [Fact]
-    public void ARefusedStartPollsNothingAndAFailedReadyReplyEndsThePolling()
+    public void ARefusedStartPollsNothingAndAFailedReadyReplyPollsAgain()
     {
         using var server = new Server();
         var s = Harness.StartGame();
@@ -80,21 +80,23 @@ public class WebTests
         Assert.False(web.IsStart);
         Assert.Equal("LOADING MISSION", Text("ChallengeMessageText"));
 
-        // Stopped before the first poll: the ready reply fails and polling ends, so a challenge
-        // started afterwards (here by the game server) is never reported ready.
+        // Stopped before the first poll: the ready reply fails and polling goes on, so the
+        // challenge started again (here by the game server) is reported ready at the next poll.
         s.Do("call WebConection.UpdateScreenMissionData 2");
         s.Do("call WebConection.StartMission");
         Assert.True(s.WaitUntil(() => Text("ChallengeReply") == "Challenge Login started"));
         s.Do("call WebConection.StopMission");
         Assert.True(s.WaitUntil(() => Text("ChallengeReply") == "Challenge Login stopped"));
         Assert.True(s.WaitUntil(() => Text("ChallengeReply") == "No challenge started"));
-        s.Do("call GameConnect.StartChallenge 3");
-        Assert.True(s.WaitUntil(() => Game.instance.gameConnect.SuccessStart));
-        s.Wait(11);
-        Assert.Equal("No challenge started", Text("ChallengeReply"));
         Assert.False(web.IsReady);
         s.Do("call WebConection.CloseMessege");
         Assert.True(web.OpenChallenegeMessege.activeSelf);
+        s.Do("call GameConnect.StartChallenge 3");
+        Assert.True(s.WaitUntil(() => Game.instance.gameConnect.SuccessStart));
+        s.Wait(5.5f);
+        Assert.Equal("Challenge Login is ready", Text("ChallengeReply"));
+        Assert.Equal("START MISSION", Text("ChallengeMessageText"));
+        Assert.True(web.IsReady);
         Harness.NoScriptErrors();
     }
 

@@ -243,6 +243,15 @@ public class WorldTests
         s.Do("wait 1.2");
         Assert.Equal(1, AudioListener.volume);
 
+        // A switch while the next track still fades in fades that one out and plays the new one.
+        s.Do("call Music.SwitchToMusic Mission");
+        Assert.True(s.WaitUntil(() => music.audioSource.clip.name == "MissionTrack"));
+        s.Do("wait 0.4");
+        s.Do("call Music.SwitchToMusic Bar");
+        Assert.True(s.WaitUntil(() => music.audioSource.clip.name == "BarTrack"));
+        s.Do("wait 1.2");
+        Assert.Equal(1, AudioListener.volume);
+
         // Four effects at once: three sources, so the last is dropped.
         foreach (var fx in new[] { "Magic", "Door", "FastTravel", "OpenScreen" }) s.Do("call SoundFx.PlaySoundFx " + fx);
         s.Do("wait 0.1");

@@ -81,13 +81,16 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() => components.Where(c => c is T && c).Cast<T>().ToArray();
 
-        public T GetComponentInChildren<T>()
+        /// <summary>Itself first, then its children depth first. As in Unity, an inactive object is
+        /// passed over unless includeInactive is true.</summary>
+        public T GetComponentInChildren<T>(bool includeInactive = false)
         {
+            if (!includeInactive && !activeInHierarchy) return default;
             T own = GetComponent<T>();
             if (own != null) return own;
             for (int i = 0; i < transform.childCount; i++)
             {
-                T found = transform.GetChild(i).gameObject.GetComponentInChildren<T>();
+                T found = transform.GetChild(i).gameObject.GetComponentInChildren<T>(includeInactive);
                 if (found != null) return found;
             }
             return default;
@@ -155,6 +158,8 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     /// <summary>Unity's scene serializer as seen by scripts: public fields get their scene defaults.</summary>

@@ -149,10 +149,12 @@ const webRoutes = {
     }
     return { success: false, data: `Unknown action ${JSON.stringify(body.action)}` };
   },
-  // The game posts a bare number or other JSON here: the body is ignored.
-  'POST /api/docker/challenge/ready': () => {
+  // Ready when the challenge_id in the body is the one started.
+  'POST /api/docker/challenge/ready': body => {
     const c = findChallenge(state.started);
-    return c ? { success: true, data: `Challenge ${c.name} is ready` } : { success: false, data: 'No challenge started' };
+    if (!c) return { success: false, data: 'No challenge started' };
+    if (c.id !== toId(body.challenge_id)) return { success: false, data: `Challenge ${JSON.stringify(body.challenge_id ?? null)} is not started` };
+    return { success: true, data: `Challenge ${c.name} is ready` };
   },
   'POST /api/attempts': body => {
     const c = findChallenge(body.challenge_id);

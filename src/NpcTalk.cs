@@ -439,7 +439,7 @@ public class NpcTalk : MonoBehaviour
 
         if (gameConnect.challengesData != null && gameConnect.challengesData.Count > 0)
         {
-            gameConnect.StartChallenge(gameConnect.challengesData[MissionNom].id); ;
+            gameConnect.StartChallenge(gameConnect.challengesData[MissionNom].id);
             menu.ShowMarkerMission();
         }
         else

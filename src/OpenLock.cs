@@ -47,7 +47,7 @@ public class OpenLock : MonoBehaviour
         }
         else
         {
-            StartCoroutine(ShowText("Access Denied")); ;
+            StartCoroutine(ShowText("Access Denied"));
         }
     }
 

@@ -61,7 +61,7 @@ public class StartMissions : MonoBehaviour
 
             for (int i = 0; i < List.Length; i++)
             {
-                GameObject go = Instantiate(InfoElement, pos) as GameObject;
+                GameObject go = Instantiate(InfoElement, pos);
                 go.SetActive(true);
                 // Rows stack downward from pos, one shift apart. With a shift of 100, row 0 sits
                 // at -100 and row 2 at -300.

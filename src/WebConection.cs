@@ -313,7 +313,7 @@ public class WebConection : MonoBehaviour
         {
             Debug.Log(www.responseCode);
             Debug.Log(www.downloadHandler.text);
-            submitResult = JsonUtility.FromJson<SubmitResult>(www.downloadHandler.text); ;
+            submitResult = JsonUtility.FromJson<SubmitResult>(www.downloadHandler.text);
             // The raw status is shown first, then Check replaces it with a player message.
             myChallenge.ResultText.text = submitResult.data.status;
             CheckResult(submitResult.data.status);

@@ -78,7 +78,7 @@ public class Elevator : MonoBehaviour
             float distance = Vector3.Distance(ElevatorFloor.transform.position, MyLevel.position);
             // Within 1 unit the floor creeps at 0.01 per step and stops under 0.1. The door block
             // is off.
-            if ((Vector3.Distance(ElevatorFloor.transform.position, MyLevel.position)) < 1f)
+            if (distance < 1f)
             {
                 if (distance < 0.1f)
                 {

@@ -66,8 +66,7 @@ public class ElevatorDoor : MonoBehaviour
     /// </summary>
     void PlaySound()
     {
-        AudioClip clip = null;
-        clip = Game.instance.soundFx.FindAudioClip(SoundFx.SoundName.ElevatorDoor);
+        AudioClip clip = Game.instance.soundFx.FindAudioClip(SoundFx.SoundName.ElevatorDoor);
         if (clip != null)
         {
             MyAudioSource.clip = clip;

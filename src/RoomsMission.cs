@@ -88,8 +88,7 @@ public class RoomsMission : MonoBehaviour
         {
 
             // Numbering starts at 101: lock 0 shows "101" and lock 4 shows "105".
-            string s = "" + (101 + i);
-            if (RoomsLocks[i]) RoomsLocks[i].RoomNomber.text = s;
+            if (RoomsLocks[i]) RoomsLocks[i].RoomNomber.text = "" + (101 + i);
         }
         
     }

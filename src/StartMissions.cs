@@ -95,8 +95,7 @@ public class StartMissions : MonoBehaviour
         {
             // With 5 rows, a value of 0 puts the content at 355 and a value of 0.5 puts it at 355
             // + 100 * 5 * 0.5 = 605. The step is a fixed 100, not shift.
-            float b = 355f + 100 * List.Length * scrollbar.value;
-            pos.localPosition = new Vector2(0, b);
+            pos.localPosition = new Vector2(0, 355f + 100 * List.Length * scrollbar.value);
         }
     }
 

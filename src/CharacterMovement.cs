@@ -60,8 +60,8 @@ public class CharacterMovement : MonoBehaviour
 			// In the air only forward input steers, at two thirds of speed.
 			if (Input.GetKey("w"))
 			{
-				Vector3 moveDirection = transform.TransformDirection(0f, 0f, 1f);
-				controller.Move(moveDirection * Time.deltaTime * speed / 1.5f);
+				Vector3 forward = transform.TransformDirection(0f, 0f, 1f);
+				controller.Move(forward * Time.deltaTime * speed / 1.5f);
 			}
 		}
     }

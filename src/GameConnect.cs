@@ -86,7 +86,7 @@ public class GameConnect : MonoBehaviour
     /// Set from the socket's Connect callback and read in Update. This way the first data fetch
     /// runs from Update rather than inside the callback.
     /// </summary>
-    private bool result;
+    private bool connected;
     /// <summary>
     /// Keeps the initial fetch to once per component, even if Connect fires again after a
     /// reconnect.
@@ -109,7 +109,7 @@ public class GameConnect : MonoBehaviour
 
     #endregion
 
-    #region Socket.IO Example Code
+    #region Socket.IO
     public void connectToSocket()
     {
         SocketOptions options = new SocketOptions();
@@ -124,7 +124,7 @@ public class GameConnect : MonoBehaviour
 
         manager.Socket.On(SocketIOEventTypes.Connect, (socket, packet, args) =>
         {
-            result = true;
+            connected = true;
         });
         manager.Socket.On(SocketIOEventTypes.Disconnect, OnServerDisconnect); 
         manager.Socket.On(SocketIOEventTypes.Error, OnError);
@@ -163,13 +163,13 @@ public class GameConnect : MonoBehaviour
 
     void OnConnectedToManager()
     {
-        if(result && !GetDataOnStart)
+        if(connected && !GetDataOnStart)
         {
             Debug.Log("########### OnConnectedToManager ########");
             consol.text = "Connected! Ready to send messages!";
             UpdateAllData();
             EmitSystemMessage();
-            result = false;
+            connected = false;
             GetDataOnStart = true;
         }
     }

@@ -282,9 +282,9 @@ public class WebConection : MonoBehaviour
         }
     }
 
-    IEnumerator PostSubmit(string url, string myAction, int id, ChallengeButton myChallenge)
+    IEnumerator PostSubmit(string url, string submission, int id, ChallengeButton myChallenge)
     {
-        myDataSubmission.submission = myAction;
+        myDataSubmission.submission = submission;
         myDataSubmission.challenge_id = id;
 
 
